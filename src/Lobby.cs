@@ -321,6 +321,13 @@ public class Lobby : MonoBehaviour
     {
         SceneManager.LoadScene("gamemode");
     }
+    // Stores the chosen game, "plo" or "nhl", and opens its room list.
+    public void chooseGameType(string game)
+    {
+        AppSharedPreferences.setNHL(game == "nhl" ? 1 : 0);
+        GameState.currentGameType = game;
+        SceneManager.LoadScene("Lobby_p");
+    }
     public void toggleProfile()
     {
         nameText.text = AppSharedPreferences.getName();

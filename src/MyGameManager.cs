@@ -1342,10 +1342,10 @@ public class MyGameManager : MonoBehaviour {
 		currentSlider=null;
 		// A top-up requested during the hand is applied here, between hands, and then cleared.
 		if(Lobby.toppedup){
-			Lobby hud=GameObject.Find("HUD").GetComponent<Lobby>();
-			hud.topUp(hud.newcalcValue);
+			Lobby topupHud=GameObject.Find("HUD").GetComponent<Lobby>();
+			topupHud.topUp(topupHud.newcalcValue);
 			Lobby.toppedup=false;
-			hud.newcalcValue=0;
+			topupHud.newcalcValue=0;
 		}
 		assistText.text=string.Empty;
 		Debug.Log("##### Round is show down #####");
@@ -2002,6 +2002,7 @@ public class MyGameManager : MonoBehaviour {
 		profitlossPanel.SetActive(true);
 	}
 	public void HideprofitlossPanel(){
+		profitlossPanel.SetActive(false);
 	}
 		public void ShowplayerStatsPanel(){
 		playerStatsPanel.SetActive(true);

@@ -124,13 +124,6 @@ public class LobbyScrolList : MonoBehaviour
     string selectedStack = "All";
     List<string> m_DropOptions = new List<string>();
 
-    /// <summary>
-    /// These full, empty and stacks fields drive the filtering in roomResponse; tableFilter and
-    /// DropdownValueChanged write filter and selectedStack instead, so the shown code never changes
-    /// these.
-    /// </summary>
-    bool full = true, empty = true;
-    string stacks = "All";
     int LobbyCount = 1;
 
     private void Start()
@@ -196,7 +189,7 @@ public class LobbyScrolList : MonoBehaviour
 
                 bool addItem = false;
                 // Partly filled rooms are always listed; only completely full or empty rooms
-                // depend on the full and empty flags.
+                // depend on the filter that tableFilter sets.
                 if (lobby.rooms[i].seat_limit != lobby.rooms[i].numberOfPlayers && lobby.rooms[i].numberOfPlayers != 0)
                 {
                     addItem = true;
@@ -204,11 +197,11 @@ public class LobbyScrolList : MonoBehaviour
                 else
                 {
 
-                    if (lobby.rooms[i].seat_limit == lobby.rooms[i].numberOfPlayers && full)
+                    if (lobby.rooms[i].seat_limit == lobby.rooms[i].numberOfPlayers && filter != "empty")
                     {
                         addItem = true;
                     }
-                    if (lobby.rooms[i].numberOfPlayers == 0 && empty)
+                    if (lobby.rooms[i].numberOfPlayers == 0 && filter != "full")
                     {
                         addItem = true;
                     }
@@ -217,7 +210,7 @@ public class LobbyScrolList : MonoBehaviour
 
                 // The stakes filter runs after the seat checks, and the text is compared as
                 // "min/max" with no spaces, matching the dropdown entries.
-                if (addItem && stacks != "All" && stacks != lobby.rooms[i].min_blind + "/" + lobby.rooms[i].max_blind)
+                if (addItem && selectedStack != "All" && selectedStack != lobby.rooms[i].min_blind + "/" + lobby.rooms[i].max_blind)
                 {
                     addItem = false;
                 }
