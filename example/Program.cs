@@ -48,7 +48,7 @@ public static class Commands
         {
             line = line.Trim();
             if (line == "scene") return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
-            Match set = Regex.Match(line, @"^([\w.\[\]]+)\s*=\s*(.*)$");
+            Match set = Regex.Match(line, @"^([^=""]+?)\s*=\s*(.*)$");
             if (set.Success)
             {
                 (object target, string member) = Resolve(set.Groups[1].Value, true);
@@ -59,15 +59,11 @@ public static class Commands
                 else { PropertyInfo p = type.GetProperty(member, Any); p.SetValue(instance, Value(set.Groups[2].Value, p.PropertyType)); }
                 return Show(Resolve(set.Groups[1].Value, false).target);
             }
-            Match call = Regex.Match(line, @"^([\w.\[\]]+)\((.*)\)$");
+            Match call = Regex.Match(line, @"^(.+)\.(\w+)\(([^()]*)\)$");
             if (call.Success)
             {
-                (object target, string method) = Resolve(call.Groups[1].Value, true);
-                Type type = target as Type ?? target.GetType();
-                string[] args = Split(call.Groups[2].Value);
-                MethodInfo m = type.GetMethods(Any).Where(x => x.Name == method && x.GetParameters().Length == args.Length)
-                    .OrderBy(x => x.GetParameters().Count(p => p.ParameterType == typeof(string))).First();
-                object result = m.Invoke(m.IsStatic ? null : target, m.GetParameters().Select((p, i) => Value(args[i], p.ParameterType)).ToArray());
+                object target = Resolve(call.Groups[1].Value, false).target;
+                MethodInfo m = Method(target, call.Groups[2].Value, Split(call.Groups[3].Value), out object result);
                 if (result is IEnumerator routine) { ((MonoBehaviour)target).StartCoroutine(routine); return "started"; }
                 return m.ReturnType == typeof(void) ? "ok" : Show(result);
             }
@@ -83,9 +79,8 @@ public static class Commands
     /// <summary>Walks a path; with stopBeforeLast the last part is returned as a member name.</summary>
     static (object target, string member) Resolve(string path, bool stopBeforeLast)
     {
-        string[] parts = path.Split('.');
-        Type type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(parts[0]) ?? a.GetType("UnityEngine." + parts[0]))
-            .FirstOrDefault(t => t != null) ?? throw new ArgumentException("unknown type " + parts[0]);
+        string[] parts = Regex.Matches(path, @"(?:\([^()]*\)|[^.(])+").Select(x => x.Value).ToArray();
+        Type type = FindType(parts[0]);
         object current = type;
         if (typeof(Component).IsAssignableFrom(type))
         {
@@ -97,8 +92,29 @@ public static class Commands
         return (current, stopBeforeLast ? parts[last] : null);
     }
 
+    static MethodInfo Method(object target, string name, string[] args, out object result)
+    {
+        Type type = target as Type ?? target.GetType();
+        MethodInfo m = type.GetMethods(Any).Where(x => x.Name == name && x.GetParameters().Length >= args.Length
+                && x.GetParameters().Count(p => !p.IsOptional) <= args.Length)
+            .OrderBy(x => x.GetParameters().Count(p => p.ParameterType == typeof(string))).First();
+        result = m.Invoke(m.IsStatic ? null : target, m.GetParameters()
+            .Select((p, i) => i < args.Length ? Value(args[i], p.ParameterType) : p.DefaultValue).ToArray());
+        return m;
+    }
+
+    static Type FindType(string name) =>
+        AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name) ?? a.GetType("UnityEngine." + name) ?? a.GetType("UnityEngine.UI." + name))
+            .FirstOrDefault(t => t != null) ?? throw new ArgumentException("unknown type " + name);
+
     static object Member(object target, string part)
     {
+        Match call = Regex.Match(part, @"^(\w+)\(([^()]*)\)$");
+        if (call.Success)
+        {
+            Method(target, call.Groups[1].Value, Split(call.Groups[2].Value), out object result);
+            return result;
+        }
         Match m = Regex.Match(part, @"^(\w+)(?:\[(\d+)\])?$");
         Type type = target as Type ?? target.GetType();
         object instance = target is Type ? null : target;
@@ -118,6 +134,7 @@ public static class Commands
         if (text == "null") return null;
         if (Regex.IsMatch(text, @"^[A-Za-z_]\w*\.[\w.\[\]]+$") && !type.IsPrimitive && type != typeof(string)) return Resolve(text, false).target;
         if (type == typeof(string)) return text;
+        if (type == typeof(Type)) return FindType(text);
         return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
     }
 

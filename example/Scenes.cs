@@ -74,7 +74,7 @@ public static class Scenes
             return pool;
         }
         if (type == typeof(AudioClip)) return AudioClip.Create(name, 22050, 1, 22050, false);
-        GameObject go = Node(name, owner.transform);
+        GameObject go = Node(name, owner.transform, name.ToLower().Contains("content") ? 0 : 3);
         if (type == typeof(GameObject)) return go;
         if (type == typeof(Transform)) return go.transform;
         return go.GetComponent(type) ?? go.AddComponent(type);

@@ -385,9 +385,26 @@ public static class GameServer
                      from suit in new[] { "C", "D", "H", "S" } select rank + suit).OrderBy(_ => random.Next()).ToList();
         int cards = room.info.game_type == "plo" ? 4 : 2;
         foreach (Seat s in ready) s.hand.AddRange(Deal(room, cards));
-        Seat first = NextToAct(room, room.firstSeat, s => s.CanAct);
-        room.firstSeat = first.seat;
-        room.active = first.id;
+        Seat small = NextToAct(room, room.firstSeat, s => s.CanAct);
+        room.firstSeat = small.seat;
+        Seat big = NextToAct(room, small.seat, s => s.CanAct);
+        Move(room, small, room.info.min_blind);
+        Move(room, big, room.info.max_blind);
+        Advance(room, big.seat);
+    }
+
+    /// <summary>Moves chips from a stack to its bet and the pot; the highest bet is the one to match.</summary>
+    static void Move(Room room, Seat seat, int amount)
+    {
+        int moved = Math.Clamp(amount, 0, seat.money);
+        seat.money -= moved;
+        seat.bet += moved;
+        room.pot += moved;
+        if (seat.bet > room.currentBet)
+        {
+            room.currentBet = seat.bet;
+            foreach (Seat s in room.players) s.acted = false;
+        }
     }
 
     static List<string> Deal(Room room, int n)
@@ -403,16 +420,8 @@ public static class GameServer
         else if (action == "check") seat.state = "check";
         else
         {
-            int moved = action == "allin" ? seat.money : Math.Clamp(amount, 0, seat.money);
-            seat.money -= moved;
-            seat.bet += moved;
-            room.pot += moved;
+            Move(room, seat, action == "allin" ? seat.money : amount);
             seat.state = action;
-            if (seat.bet > room.currentBet)
-            {
-                room.currentBet = seat.bet;
-                foreach (Seat s in room.players) s.acted = false;
-            }
         }
         seat.acted = true;
         Advance(room, seat.seat);

@@ -17,6 +17,7 @@ namespace NAudio.Lame
         [DllImport(Lib)] static extern int lame_set_num_channels(IntPtr gfp, int channels);
         [DllImport(Lib)] static extern int lame_set_mode(IntPtr gfp, int mode);
         [DllImport(Lib)] static extern int lame_set_preset(IntPtr gfp, int preset);
+        [DllImport(Lib)] static extern int lame_set_bWriteVbrTag(IntPtr gfp, int write);
         [DllImport(Lib)] static extern int lame_init_params(IntPtr gfp);
         [DllImport(Lib)] static extern int lame_encode_buffer(IntPtr gfp, short[] left, short[] right, int samples, byte[] mp3, int size);
         [DllImport(Lib)] static extern int lame_encode_buffer_interleaved(IntPtr gfp, short[] pcm, int samples, byte[] mp3, int size);
@@ -38,6 +39,9 @@ namespace NAudio.Lame
             lame_set_num_channels(lame, channels);
             lame_set_mode(lame, channels == 1 ? 3 : 1);
             lame_set_preset(lame, (int)preset);
+            // The VBR tag frame can only be filled in by LAME's own file writer; without it the
+            // file starts with a blank frame that decoders misread.
+            lame_set_bWriteVbrTag(lame, 0);
             if (lame_init_params(lame) < 0) throw new InvalidOperationException("LAME rejected the wave format");
             output = File.Create(outFileName);
         }
