@@ -7,7 +7,7 @@ using System.Text;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 
-public class User
+internal class User
 {
     public int id, chips, level, games_played, wins, biggest_pot, highest_chips, day = 1;
     public string email, password, name, country = "", profile_pic = "", created_at = "";
@@ -15,26 +15,26 @@ public class User
     public HashSet<int> read = new HashSet<int>();
 }
 
-public class RoomInfo
+internal class RoomInfo
 {
     public int id, min_blind, max_blind, min_buying, max_buying, seat_limit = 5;
     public string name, game_type, country_code = "", start_time = "", end_time = "";
 }
 
-public class Notice
+internal class Notice
 {
     public int id;
     public string title, message, created_at;
 }
 
-public class Seed
+internal class Seed
 {
     public List<User> users = new();
     public List<RoomInfo> rooms = new(), tournaments = new();
     public List<Notice> notices = new();
 }
 
-public class Seat
+internal class Seat
 {
     public int id, seat, bet, money, buyIn;
     public User user;
@@ -45,7 +45,7 @@ public class Seat
     public bool CanAct => InHand && money > 0;
 }
 
-public class Room
+internal class Room
 {
     public RoomInfo info;
     public List<Seat> players = new();
@@ -57,7 +57,7 @@ public class Room
     public JsonArray sidePotWinners = new(), roundKicker = new();
 }
 
-public class Conn
+internal class Conn
 {
     public TcpClient tcp;
     public StreamWriter writer;
