@@ -80,7 +80,7 @@ public abstract class Harness : IDisposable
         Cmd("Login.inputPlayerEmail.text = \"" + email + "\"");
         Cmd("Login.inputPlayerPassword.text = \"" + password + "\"");
         Cmd("Login.loginToDBWrapper()");
-        Until(() => Cmd("scene") == "GameType");
+        Until(() => Cmd("scene") == "GameType" && Lobby.instance);
     }
 
     /// <summary>Logs in, picks the game and clicks the room's row, so the table is loaded.</summary>

@@ -44,7 +44,7 @@ namespace UnityEngine
     public sealed class GameObject : Object
     {
         public string tag = "Untagged";
-        internal bool activeSelf = true, persistent, asset;
+        internal bool selfActive = true, persistent, asset;
         internal readonly List<Component> components = new List<Component>();
         public Transform transform { get; }
         public GameObject gameObject => this;
@@ -57,8 +57,9 @@ namespace UnityEngine
             EngineHost.objects.Add(this);
         }
         public bool active { get => activeInHierarchy; set => SetActive(value); }
-        public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-        public void SetActive(bool value) => activeSelf = value;
+        public bool activeSelf => selfActive;
+        public bool activeInHierarchy => selfActive && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+        public void SetActive(bool value) => selfActive = value;
         internal GameObject Root() { Transform t = transform; while (t.parent != null) t = t.parent; return t.gameObject; }
 
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
@@ -332,7 +333,7 @@ namespace UnityEngine
 
         internal static GameObject CloneTree(GameObject src, Transform parent, Dictionary<Object, Object> map)
         {
-            var go = new GameObject(src.name) { tag = src.tag, activeSelf = src.activeSelf };
+            var go = new GameObject(src.name) { tag = src.tag, selfActive = src.selfActive };
             go.transform.localScale = src.transform.localScale;
             go.transform.position = src.transform.position;
             map[src] = go;
