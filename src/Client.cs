@@ -42,7 +42,7 @@ public class Client : MonoBehaviour
                     string line;
                     while ((line = reader.ReadLine()) != null) incoming.Enqueue(line);
                 }
-                catch (IOException) { }
+                catch (Exception) { }
                 closed = true;
             }) { IsBackground = true }.Start();
             isConnected = true;

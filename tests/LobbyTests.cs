@@ -158,7 +158,7 @@ public class LobbyTests : Harness
     {
         LogIn("alice@example.com", "alice123");
         Cmd("Lobby.chooseGameType(\"nhl\")");
-        Until(() => Cmd("scene") == "Lobby_p" && LobbyScrolList.itemList.Count == 2);
+        Until(() => Cmd("scene") == "Lobby_p" && LobbyScrolList.instance && LobbyScrolList.instance.contentPanel.childCount == 2);
         Assert.Equal("nhllogo", Cmd("Lobby.logo.sprite.name"));
         lobbyRooms row = LobbyScrolList.instance.contentPanel.GetChild(0).GetComponent<lobbyRooms>();
         Assert.Equal(("Hold'em Starter", "10 / 20", "1000", "0 / 5", "null"),
@@ -184,7 +184,7 @@ public class LobbyTests : Harness
     {
         LogIn("alice@example.com", "alice123");
         Cmd("Lobby.chooseGameType(\"plo\")");
-        Until(() => LobbyScrolList.itemList.Count == 2);
+        Until(() => LobbyScrolList.instance && LobbyScrolList.instance.contentPanel.childCount == 2);
         Cmd("Lobby.playNow()");
         Until(() => Cmd("scene") == "GamePlay_p");
         Assert.Contains(GameState.currentRoom, LobbyScrolList.itemList.Where(r => r.min_buying < AppSharedPreferences.getChips()).Select(r => r.id));
