@@ -39,7 +39,7 @@ public abstract class Harness : IDisposable
 
     public void Dispose()
     {
-        if (Cmd("scene") == "GamePlay_p") AppConst.sendData("leaveRoom|" + AppSharedPreferences.getAccessToken());
+        if (Cmd("scene") == "GamePlay_p" && Object.FindObjectOfType<Client>()) AppConst.sendData("leaveRoom|" + AppSharedPreferences.getAccessToken());
         EngineHost.Reset();
     }
 
