@@ -89,6 +89,18 @@ public class TableTests : Harness
     }
 
     [Fact]
+    public void AnArmedPreActionPlaysOnThePlayersTurn()
+    {
+        using Peer bob = Table2(true);
+        if (GameState.currentPlayerID == MyGameManager.roomPlayerId) Cmd("Player.call()");
+        Until(() => GameState.currentPlayerID == bob.RoomPlayerId);
+        Cmd("Player.prebuttons(1)");
+        Assert.True(Player.preControls);
+        bob.Call();
+        Until(() => Player.precontrollsIndex == -1 && GameState.currentRound == GameState.Rounds.isFlop, 5);
+    }
+
+    [Fact]
     public void ShowdownShowsBothHandsPaysAndStartsTheNextHandClean()
     {
         using Peer bob = Table2(true);
