@@ -199,7 +199,6 @@ namespace UnityEngine
         public static void LoadScene(string name)
         {
             foreach (GameObject g in Live().Where(g => !g.Root().persistent).ToList()) DestroyNow(g);
-            objects.RemoveAll(g => g.destroyed);
             activeScene = name;
             if (builders.TryGetValue(name, out Action build)) build();
             else Debug.Log("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings");
@@ -222,6 +221,7 @@ namespace UnityEngine
             coroutines.RemoveAll(c => c.done);
             foreach (Object o in pendingDestroy.ToList()) DestroyNow(o);
             pendingDestroy.Clear();
+            objects.RemoveAll(g => g.destroyed);
             if (pendingScene != null)
             {
                 string scene = pendingScene;
