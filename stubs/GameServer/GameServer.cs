@@ -59,7 +59,6 @@ internal class Room
 
 internal class Conn
 {
-    public TcpClient tcp;
     public StreamWriter writer;
     public User user;
     public Room room;
@@ -74,7 +73,6 @@ public static class GameServer
     static readonly Dictionary<string, User> tokens = new();
     static readonly Dictionary<int, Room> rooms = new();
     static readonly List<Conn> conns = new();
-    static readonly List<TcpListener> listeners = new();
     static HttpListener httpListener;
     static int nextRoomPlayerId, nextRound;
     static string host, http, uploads;
@@ -107,18 +105,10 @@ public static class GameServer
         new Thread(ServeHttp) { IsBackground = true }.Start();
     }
 
-    public static void Stop()
-    {
-        foreach (TcpListener l in listeners) l.Stop();
-        lock (gate) foreach (Conn c in conns) c.tcp.Close();
-        httpListener.Close();
-    }
-
     static void Listen(int p)
     {
         var listener = new TcpListener(IPAddress.Parse(host), p);
         listener.Start();
-        listeners.Add(listener);
         new Thread(() =>
         {
             try
@@ -135,7 +125,7 @@ public static class GameServer
 
     static void Serve(TcpClient tcp)
     {
-        var conn = new Conn { tcp = tcp, writer = new StreamWriter(tcp.GetStream()) { AutoFlush = true } };
+        var conn = new Conn { writer = new StreamWriter(tcp.GetStream()) { AutoFlush = true } };
         lock (gate) conns.Add(conn);
         try
         {

@@ -77,7 +77,7 @@ namespace UnityEngine
         public HeaderAttribute(string header) { }
     }
 
-    public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3 }
+    public enum ScreenOrientation { Portrait = 1, Landscape = 3 }
 
     public static class Screen
     {
@@ -110,7 +110,6 @@ namespace UnityEngine
         internal sealed class Store
         {
             public Dictionary<string, int> ints { get; set; } = new Dictionary<string, int>();
-            public Dictionary<string, float> floats { get; set; } = new Dictionary<string, float>();
             public Dictionary<string, string> strings { get; set; } = new Dictionary<string, string>();
         }
         static Store store;
@@ -132,12 +131,9 @@ namespace UnityEngine
 
         public static int GetInt(string key, int defaultValue = 0) => Data.ints.TryGetValue(key, out int v) ? v : defaultValue;
         public static void SetInt(string key, int value) { DeleteKey(key); Data.ints[key] = value; }
-        public static float GetFloat(string key, float defaultValue = 0f) => Data.floats.TryGetValue(key, out float v) ? v : defaultValue;
-        public static void SetFloat(string key, float value) { DeleteKey(key); Data.floats[key] = value; }
         public static string GetString(string key, string defaultValue = "") => Data.strings.TryGetValue(key, out string v) ? v : defaultValue;
         public static void SetString(string key, string value) { DeleteKey(key); Data.strings[key] = value; }
-        public static bool HasKey(string key) => Data.ints.ContainsKey(key) || Data.floats.ContainsKey(key) || Data.strings.ContainsKey(key);
-        public static void DeleteKey(string key) { Data.ints.Remove(key); Data.floats.Remove(key); Data.strings.Remove(key); }
+        static void DeleteKey(string key) { Data.ints.Remove(key); Data.strings.Remove(key); }
         public static void DeleteAll() => store = new Store();
         public static void Save() => File.WriteAllText(Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"), JsonSerializer.Serialize(Data));
         /// <summary>Host: forget the in-memory copy, so the next read loads the file again.</summary>

@@ -161,10 +161,6 @@ namespace UnityEngine
             if (routine == null) return;
             foreach (Coroutine c in EngineHost.coroutines.Where(c => c.root == routine)) c.done = true;
         }
-        public void StopAllCoroutines()
-        {
-            foreach (Coroutine c in EngineHost.coroutines.Where(c => c.owner == this)) c.done = true;
-        }
     }
 
     public static class Time
