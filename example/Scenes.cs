@@ -67,9 +67,10 @@ public static class Scenes
         if (type == typeof(SimpleObjectPool))
         {
             var pool = Node(name, owner.transform, 0).AddComponent<SimpleObjectPool>();
-            GameObject row = Node(rows[owner.GetType().Name + "." + field].Name, null, 0);
+            Type rowType = rows[owner.GetType().Name + "." + field];
+            GameObject row = Node(rowType.Name, null, 0);
             row.AddComponent<AudioSource>();
-            Wire(row.AddComponent(rows[owner.GetType().Name + "." + field]));
+            Wire(row.AddComponent(rowType));
             pool.prefab = EngineHost.Prefab(row);
             return pool;
         }

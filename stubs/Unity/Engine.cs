@@ -32,13 +32,12 @@ namespace UnityEngine
         {
             GameObject src = original as GameObject ?? ((Component)(Object)original).gameObject;
             var map = new Dictionary<Object, Object>();
-            GameObject copy = EngineHost.CloneTree(src, null, map);
+            EngineHost.CloneTree(src, null, map);
             EngineHost.Remap(map);
             foreach (Object c in map.Values) if (c is MonoBehaviour mb) EngineHost.Call(mb, "Awake");
             return (T)map[original];
         }
-        public static T FindObjectOfType<T>() where T : Object =>
-            EngineHost.Live().Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().FirstOrDefault();
+        public static T FindObjectOfType<T>() where T : Object => EngineHost.ActiveComponents().OfType<T>().FirstOrDefault();
     }
 
     public sealed class GameObject : Object
@@ -255,8 +254,8 @@ namespace UnityEngine
             activeScene = string.Empty;
         }
 
-        static IEnumerable<MonoBehaviour> Behaviours() =>
-            Live().Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<MonoBehaviour>();
+        internal static IEnumerable<Component> ActiveComponents() => Live().Where(g => g.activeInHierarchy).SelectMany(g => g.components);
+        static IEnumerable<MonoBehaviour> Behaviours() => ActiveComponents().OfType<MonoBehaviour>();
         static bool Running(MonoBehaviour mb) => mb && mb.enabled && mb.gameObject.activeInHierarchy;
 
         internal static object Call(MonoBehaviour mb, string method)
