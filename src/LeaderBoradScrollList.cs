@@ -34,13 +34,14 @@ public class LeaderBoradScrollList : MonoBehaviour
 		yield return roomsData;
 
 		string  roomDataString = roomsData.text;
+		Login.isBusy = false;
+		if (!string.IsNullOrEmpty(roomsData.error)) yield break;
 
 		LBoard lb = JsonUtility.FromJson<LBoard> (roomDataString);
 
 		// Rows keep the order the service returns; each rank comes from the response's position
 		// field, not from the loop index.
 		for (int i = 0; i < lb.leaderBoard.Length; i++) {
-			Login.isBusy = false;
 			itemList.Add (new LB (lb.leaderBoard [i].name, lb.leaderBoard [i].level, lb.leaderBoard [i].profile_pic, lb.leaderBoard [i].games_played, lb.leaderBoard [i].wins, lb.leaderBoard [i].win_percentage, lb.leaderBoard [i].position));
 		}
 		AddData ();

@@ -223,10 +223,10 @@ public class Lobby : MonoBehaviour
         System.Random rnd = new System.Random();
 
         bool found = false;
-        for (int i = 1; i < LobbyScrolList.itemList.Count; i++)
+        for (int i = 0; i < LobbyScrolList.itemList.Count; i++)
         {
 
-            int ran1 = rnd.Next(0, LobbyScrolList.itemList.Count - 1);
+            int ran1 = rnd.Next(0, LobbyScrolList.itemList.Count);
              if (LobbyScrolList.itemList[ran1].min_buying < AppSharedPreferences.getChips())
             {
                       if (LobbyScrolList.itemList[ran1].numberOfPlayers >= 0 && LobbyScrolList.itemList[ran1].numberOfPlayers < 5)
@@ -721,6 +721,7 @@ public class Lobby : MonoBehaviour
         string outputString = response;
         Debug.Log(outputString);
         updateChips uc = JsonUtility.FromJson<updateChips>(outputString);
+        Login.isBusy = false;
         if (uc.responseCode == 200)
         {
             GameState.personalChips = uc.player_money;
@@ -827,10 +828,10 @@ public class Lobby : MonoBehaviour
 
         Debug.Log(response);
         LBoard lb = JsonUtility.FromJson<LBoard>(response);
-        Debug.Log(lb.leaderBoard[0].name);
+        Debug.Log(lb.leaderBoard.Length);
+        Login.isBusy = false;
         for (int i = 0; i < lb.leaderBoard.Length; i++)
         {
-            Login.isBusy = false;
             itemList.Add(new LB(lb.leaderBoard[i].name, lb.leaderBoard[i].level, lb.leaderBoard[i].profile_pic, lb.leaderBoard[i].games_played, lb.leaderBoard[i].wins, lb.leaderBoard[i].win_percentage, lb.leaderBoard[i].position));
 
         }
@@ -849,9 +850,9 @@ public class Lobby : MonoBehaviour
         Notices email = JsonUtility.FromJson<Notices>(response);
 
         noticeList = new List<Messages>();
+        Login.isBusy = false;
         for (int i = 0; i <email.notices.Count; i++)
         {
-            Login.isBusy = false;
            if(status == email.notices[i].is_read)
            {
                noticeList.Add(new Messages(email.notices[i].message, string.Empty, email.notices[i].id, email.notices[i].title, string.Empty,email.notices[i].is_read, email.notices[i].created_at,null));

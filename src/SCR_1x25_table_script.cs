@@ -33,9 +33,7 @@ public class lobbyRooms : MonoBehaviour
         this.name.text = item.name;
         this.stakes.text = item.min_blind + " / " + item.max_blind;
         this.min_max.text = item.min_buying.ToString();
-        // The denominator is the literal 5, not item.seat_limit, so a 9-seat room with 3 players
-        // reads "3 / 5".
-        this.seat_limit.text = item.numberOfPlayers + " / " + 5;
+        this.seat_limit.text = item.numberOfPlayers + " / " + item.seat_limit;
 
         this.scrollList = currentScrollList;
         // Fill fraction per seat: with seat_limit 5, each player adds 0.2, so 3 players fill 0.6.
@@ -176,8 +174,8 @@ public class LobbyScrolList : MonoBehaviour
             itemList = new List<Room1>();
             m_DropOptions = new List<string>();
             m_DropOptions.Add("All");
-            // This reads rooms[0], so an empty rooms array throws here before the list is built.
-            Debug.Log(lobby.rooms[0].name);
+            Debug.Log(lobby.rooms.Length);
+            Login.isBusy = false;
 
             for (int i = 0; i < lobby.rooms.Length; i++)
             {
@@ -185,7 +183,6 @@ public class LobbyScrolList : MonoBehaviour
                 {
                     m_DropOptions.Add(lobby.rooms[i].min_blind + "/" + lobby.rooms[i].max_blind);
                 }
-                Login.isBusy = false;
 
                 bool addItem = false;
                 // Partly filled rooms are always listed; only completely full or empty rooms
@@ -257,24 +254,23 @@ public class LobbyScrolList : MonoBehaviour
 
       
 
-        // Assumes the lobbyContent children are exactly the rows just added, in order. Destroy is
-        // deferred to the end of the frame, so old children still count here.
+        // The rows just added are the last lobbyContent children: Destroy is deferred to the end of
+        // the frame, so old children still count here.
         for (int i = 0; i < itemList.Count; i++)
         {
-            GameObject.FindWithTag("lobbyContent").transform.GetChild(i).GetComponent<Animator>().enabled = false;
+            GameObject.FindWithTag("lobbyContent").transform.GetChild(contentPanel.childCount - itemList.Count + i).GetComponent<Animator>().enabled = false;
         }
 
 
  
 
 
-        StartCoroutine(DelayedRooms(0));
+        LobbyCount = 1;
+        if (itemList.Count > 0) StartCoroutine(DelayedRooms(0));
     }
 
     /// <summary>
     /// Turns the row animators back on one by one, 0.1 s apart, for a staggered entrance.
-    /// LobbyCount is a field that is never reset, so later refreshes start from where the last run
-    /// stopped.
     /// </summary>
     IEnumerator DelayedRooms(int k)
     {

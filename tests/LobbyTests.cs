@@ -66,6 +66,18 @@ public class LobbyTests : Harness
         Assert.Equal((3, 3), (Hud.contentPanel.childCount, http.contentPanel.childCount));
         Assert.Equal(new[] { "1", "2", "3" }, Rows<LeaderBoard>(Hud.contentPanel, r => r.position.text));
         Assert.Equal(Rows<LeaderBoard>(Hud.contentPanel, r => r.userName.text), Rows<LeaderBoard>(http.contentPanel, r => r.userName.text));
+
+        string url = AppConst.leaderboard;
+        AppConst.leaderboard = "http://127.0.0.1:8479/leaderboard";
+        try
+        {
+            EngineHost.LoadScene("GameType");
+            Frames(0.2);
+            Cmd("Lobby.LBPanel.gameObject.SetActive(true)");
+            Frames(1);
+        }
+        finally { AppConst.leaderboard = url; }
+        Assert.False(Login.isBusy);
     }
 
     [Fact]
@@ -87,6 +99,11 @@ public class LobbyTests : Harness
         Until(() => Hud.noticeContentPanel.childCount == unread - 1 || unread == 1);
         Cmd("Lobby.closeMsg_window()");
         Assert.Equal(0f, GameObject.Find("emailMessagePanel").GetComponent<CanvasGroup>().alpha);
+
+        Cmd("Login.isBusy = true");
+        Cmd("Lobby.emailResponse(\"{\\\"notices\\\":[]}\")");
+        EngineHost.Step();
+        Assert.False(Login.isBusy);
     }
 
     [Fact]
@@ -175,6 +192,10 @@ public class LobbyTests : Harness
         Until(() => LobbyScrolList.itemList.Count == 1);
         Assert.Equal("Hold'em High", LobbyScrolList.itemList[0].name);
 
+        Cmd("Login.isBusy = true");
+        Cmd("LobbyScrolList.roomResponse(\"{\\\"responseCode\\\":200,\\\"rooms\\\":[]}\")");
+        Until(() => LobbyScrolList.instance.stackDropdown.options.Count == 1 && LobbyScrolList.instance.contentPanel.childCount == 0 && !Login.isBusy);
+
         Cmd("LobbyScrolList.roomResponse(\"{\\\"responseCode\\\":400}\")");
         Until(() => Cmd("scene") == "Menu_p");
     }
@@ -189,6 +210,16 @@ public class LobbyTests : Harness
         Until(() => Cmd("scene") == "GamePlay_p");
         Assert.Contains(GameState.currentRoom, LobbyScrolList.itemList.Where(r => r.min_buying < AppSharedPreferences.getChips()).Select(r => r.id));
         Until(() => Cmd("MyGameManager.visitorcontentPanel.childCount") == "1");
+
+        Cmd("MyGameManager.removePlayerWrapper()");
+        Until(() => Cmd("scene") == "GameType" && Cmd("Client.isConnected") == "True" && Lobby.instance);
+        Cmd("Lobby.chooseGameType(\"plo\")");
+        Until(() => LobbyScrolList.instance && LobbyScrolList.instance.contentPanel.childCount == 2);
+        Cmd("LobbyScrolList.stackDropdown.value = 2");
+        Until(() => LobbyScrolList.itemList.Count == 1);
+        Cmd("Lobby.playNow()");
+        Until(() => Cmd("scene") == "GamePlay_p");
+        Assert.Equal(LobbyScrolList.itemList[0].id, GameState.currentRoom);
     }
 
     [Fact]
