@@ -1161,9 +1161,11 @@ public class MyGameManager : MonoBehaviour {
 	/// within 0 to 4. Example with mySeat 4: skip is -2, so seat 4 maps to 2, seat 0 maps to -2 and
 	/// wraps to 3, and seat 1 maps to -1 and wraps to 4. Example with mySeat 0: skip is 2, so seat
 	/// 3 maps to 5 and wraps to 0, and seat 4 maps to 6 and wraps to 1. Only offsets from -2 to 6
-	/// are folded back, so this holds for five seats numbered 0 to 4.
+	/// are folded back, so this holds for five seats numbered 0 to 4. A spectator (mySeat -1) sees
+	/// the raw seat numbers.
 	/// </summary>
 	private int getNewSeatIndex(int index){
+		if(mySeat == -1) return index;
 		int skip = 2 - mySeat;
 		index = index + skip;
 		if(index == -1){
@@ -1232,7 +1234,7 @@ public class MyGameManager : MonoBehaviour {
 			}else{
 				nextSeatIndex = getNewSeatIndex(player.seat_number);
 			}
-					if(GameObject.Find("card"+player.seat_number)){
+					if(GameObject.Find("card"+nextSeatIndex)){
 					GameObject.Find("card"+nextSeatIndex).GetComponent<Image>().sprite= Resources.Load<Sprite>("Textures/PlayingCards/Back");
 					GameObject.Find("cards"+nextSeatIndex).GetComponent<Image>().sprite= Resources.Load<Sprite>("Textures/PlayingCards/Back");
 					GameObject.Find("cardss"+nextSeatIndex).GetComponent<Image>().sprite= Resources.Load<Sprite>("Textures/PlayingCards/Back");
@@ -1898,7 +1900,7 @@ public class MyGameManager : MonoBehaviour {
 		}
 		
 		// All 25 outlines are cleared, then the cards in this client's slots at children 8 to 11
-		// and 20 to 23 that appear in its best hand are outlined again.
+		// and 20 to 24 that appear in its best hand are outlined again.
 		for(int i=0; i<=24 ;i++){
 				if(cardsDeck.transform.GetChild(i)){
 				cardsDeck.transform.GetChild(i).GetComponent<Outline>().enabled = false;
@@ -1916,7 +1918,7 @@ public class MyGameManager : MonoBehaviour {
 						}
 					}
 
-					for(int i=20; i<=23 ;i++){
+					for(int i=20; i<=24 ;i++){
 						if(cardsDeck.transform.GetChild(i)){
 							for(int j=0;j<playerKickerLst.roundWinningHand.Count;j++){
 								if(cardsDeck.transform.GetChild(i).GetComponent<Image>().sprite.name==playerKickerLst.roundWinningHand[j]){
@@ -1939,8 +1941,8 @@ public class MyGameManager : MonoBehaviour {
 		}
 	}
 	/// <summary>
-	/// Plays the bet-collect animation on every seat, rotating with getNewSeatIndex even for
-	/// spectators. Each panel is hidden again after 1.5 s.
+	/// Plays the bet-collect animation on every seat, at the seat getNewSeatIndex gives. Each panel
+	/// is hidden again after 1.5 s.
 	/// </summary>
 	public void checkbettingPlayers(){
 		foreach (Players player in json.players) {

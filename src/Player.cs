@@ -60,6 +60,8 @@ public class Player : MonoBehaviour
     public static bool preControls = false;
     public static int precontrollsIndex = 0;
     int mycallAmount = 0;
+    Coroutine preTurn;
+    bool actionSent;
 
     private string URLRoundUpdate = "http://demo.example/hpoker/round/update.php?id=";
 
@@ -132,6 +134,7 @@ public class Player : MonoBehaviour
         chipsText.text = AppSharedPreferences.getChips().ToString("#,##0");
         if (GameState.currentPlayerID != MyGameManager.roomPlayerId)
         {
+            actionSent = false;
             // Amount still owed to call, e.g. last bet 200 minus 50 already in gives 150; zero or
             // less shows nothing.
             mycallAmount = GameState.lastBetAmount - GameState.myBetAmount;
@@ -214,9 +217,9 @@ public class Player : MonoBehaviour
             // normal controls.
             if (preControls)
             {
-                // Runs every frame while it is this player's turn and preControls is set, so
-                // several coroutines can start before delayPreControlsfalse clears it.
-                StartCoroutine(WaitForPreTurn());
+                // Checked every frame while it is this player's turn and preControls is set; one
+                // coroutine runs until delayPreControlsfalse clears it.
+                if (preTurn == null) preTurn = StartCoroutine(WaitForPreTurn());
             }
             else if (!MyGameManager.isVisitor)
             {
@@ -294,7 +297,7 @@ public class Player : MonoBehaviour
             {
                 // When chips cannot cover the last bet only call (all-in) or fold stay usable and
                 // the slider is set to all chips.
-                if (GameState.currentPlayerID == MyGameManager.roomPlayerId && AppSharedPreferences.getChips() <= GameState.lastBetAmount)
+                if (GameState.currentPlayerID == MyGameManager.roomPlayerId && !actionSent && AppSharedPreferences.getChips() <= GameState.lastBetAmount)
                 {
                     betSlider.value = AppSharedPreferences.getChips();
                     betAmountBtn.interactable = false;
@@ -305,7 +308,7 @@ public class Player : MonoBehaviour
             }
             else
             {
-                if (GameState.currentPlayerID == MyGameManager.roomPlayerId && AppSharedPreferences.getTChips() <= GameState.lastBetAmount)
+                if (GameState.currentPlayerID == MyGameManager.roomPlayerId && !actionSent && AppSharedPreferences.getTChips() <= GameState.lastBetAmount)
                 {
                     betSlider.value = AppSharedPreferences.getTChips();
                     betAmountBtn.interactable = false;
@@ -350,7 +353,7 @@ public class Player : MonoBehaviour
             call();
             precontrollsIndex = -1;
         }
-        // preControls is cleared only after this, so the branch in Update keeps firing until then.
+        // preControls is cleared only after this, so Update keeps the normal controls hidden until then.
         this.StartCoroutine(delayPreControlsfalse());
 
 
@@ -384,10 +387,6 @@ public class Player : MonoBehaviour
             {
                 GameState.myBetAmount = GameState.personalChips;
             }
-            else
-            {
-                GameState.myBetAmount = GameState.lastBetAmount;
-            }
         }
 
         // This overwrites the room-type result above; the amount sent is either all chips or the
@@ -411,6 +410,7 @@ public class Player : MonoBehaviour
         yield return new WaitForSeconds(0f);
 
         preControls = false;
+        preTurn = null;
     }
     public void BetsliderValueChange()
     {
@@ -594,6 +594,7 @@ public class Player : MonoBehaviour
     /// </summary>
     private void updateActivePlayer(int betAmount)
     {
+        actionSent = true;
         Debug.Log("updateRoomPlayer|" + GameState.currentRoomStats + "|" + MyGameManager.roomPlayerId + "|" + betAmount);
         AppConst.sendData("updateRoomPlayer|" + AppSharedPreferences.getAccessToken() + "|" + GameState.currentRoomStats + "|" + MyGameManager.roomPlayerId + "|" + betAmount);
     }

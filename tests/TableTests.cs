@@ -98,6 +98,48 @@ public class TableTests : Harness
         Assert.True(Player.preControls);
         bob.Call();
         Until(() => Player.precontrollsIndex == -1 && GameState.currentRound == GameState.Rounds.isFlop, 5);
+        Until(() => !Player.preControls && GameState.currentPlayerID == bob.RoomPlayerId);
+        Cmd("Player.prebuttons(1)");
+        Frames(1.5);
+        Assert.Equal((true, 1), (Player.preControls, Player.precontrollsIndex));
+    }
+
+    [Fact]
+    public void AShortStackCallLocksTheCallButtonUntilTheTurnMoves()
+    {
+        using Peer alice = new Peer("alice@example.com", "alice123").Sit(4, 1);
+        EnterRoom("bob@example.com", "bob123", "nhl", "Hold'em High");
+        Cmd("MyGameManager.sitToPlayWrapper(0)");
+        Until(() => MyGameManager.roomPlayerId != 0 && GameState.currentRound == GameState.Rounds.isPreFlop && GameState.currentPlayerID != 0 && MyGameManager.cardsAssigned);
+        if (GameState.currentPlayerID == MyGameManager.roomPlayerId) Cmd("Player.call()");
+        Until(() => GameState.currentPlayerID == alice.RoomPlayerId);
+        alice.Ask("topUp|" + alice.Token + "|30000", "topUp");
+        alice.Send("updateRoomPlayer|" + alice.Token + "|allin|" + alice.RoomPlayerId + "|0");
+        Until(() => GameState.currentPlayerID == MyGameManager.roomPlayerId && Player.instance.callBtn.interactable);
+        Cmd("Player.call()");
+        EngineHost.Step();
+        Assert.False(Player.instance.callBtn.interactable);
+    }
+
+    [Fact]
+    public void AWatcherSeesChatCareersAndStreetsAtTheRawSeats()
+    {
+        using Peer alice = new Peer("alice@example.com", "alice123").Sit(1, 0);
+        using Peer bob = new Peer("bob@example.com", "bob123").Sit(1, 4);
+        EnterRoom("carol@example.com", "carol123", "plo", "Omaha Starter");
+        Until(() => SeatText(4, 1) == "Bob" && GameState.currentPlayerID != 0);
+        Cmd("MyGameManager.showPlayerCareer(4)");
+        Assert.Equal("Bob", Game.CareernameText.text);
+        bob.Send("sendMessage|" + bob.Token + "|1|hi from seat four|1");
+        Until(() => Game.contentPanel.childCount == 1);
+        Assert.Equal("hi from seat four", Game.chathead[4].transform.Find("chathead").GetChild(0).GetComponent<Text>().text);
+        for (int i = 0; i < 4 && GameState.currentRound == GameState.Rounds.isPreFlop; i++)
+        {
+            int turn = GameState.currentPlayerID;
+            (turn == bob.RoomPlayerId ? bob : alice).Call();
+            Until(() => GameState.currentPlayerID != turn || GameState.currentRound != GameState.Rounds.isPreFlop);
+        }
+        Until(() => Game.ComCard.Take(3).Select(c => c.GetComponent<Image>().sprite.name).SequenceEqual(Game.commonCards));
     }
 
     [Fact]
@@ -146,7 +188,7 @@ public class TableTests : Harness
             if (GameState.currentPlayerID != MyGameManager.roomPlayerId) bobBet = Table.players.Find(p => p.id == bob.RoomPlayerId).bet_amount;
             Play(bob, GameState.Rounds.isShowdown, true);
         }
-        Until(() => !Lobby.toppedup && GameState.personalChips == 1000 + bobBet + amount);
+        Until(() => !Lobby.toppedup && GameState.personalChips == 1000 + bobBet + amount && !Login.isBusy);
     }
 
     [Fact]
